@@ -119,10 +119,10 @@ namespace PBU_Tool_CamModeller.Tests
                 Assert.Equal("|Länge|20,00|H7|0,021|0,000|Höchstmaß|20,0210|ExtrudedProtrusion_1", Cells(Form, "ExtrudedProtrusion_1"));
 
                 Form.cbCalculation.SelectedIndex = 2;
-                Assert.Equal("Mittenmaß|20,0105", string.Join("|", Cells(Form, "ExtrudedProtrusion_1").Split('|').Skip(6).Take(2)));
+                Assert.Equal("|Länge|20,00|H7|0,021|0,000|Mittenmaß|20,0105|ExtrudedProtrusion_1", Cells(Form, "ExtrudedProtrusion_1"));
 
                 Form.cbCalculation.SelectedIndex = 3;
-                Assert.Equal("Mindestmaß|20,0000", string.Join("|", Cells(Form, "ExtrudedProtrusion_1").Split('|').Skip(6).Take(2)));
+                Assert.Equal("|Länge|20,00|H7|0,021|0,000|Mindestmaß|20,0000|ExtrudedProtrusion_1", Cells(Form, "ExtrudedProtrusion_1"));
 
                 // Rows without a tolerance, hanging rows and invalid tolerances are not calculated.
                 Assert.Equal("|Radius|5,00||||-||Round_1", Cells(Form, "Round_1"));
