@@ -295,9 +295,8 @@ namespace PBU_Tool_CamModeller
             }
             catch
             {
-                // An unreadable base value becomes 0. The result would then show the tolerance
-                // alone rather than skipping the row.
-                _BasisWert = 0;
+                // An unreadable base value skips the row, so no result shows the tolerance alone.
+                return;
             }
 
             // A "?" marks an invalid tolerance, as written by ReadTolerance. Such rows return
@@ -456,6 +455,7 @@ namespace PBU_Tool_CamModeller
                         // When it belongs to a known feature it is shown bold; otherwise it is
                         // brown and underlined.
                         case SolidEdgeFrameworkSupport_PBU.DimStatusConstants.igDimSuppressed:
+                            ReturnVal = false;
                             if (curF == ListFeature.FeatureOK)
                             {
                                 if (DimInfo.DimValueDisplayed != "")
