@@ -21,7 +21,7 @@ namespace PBU_Tool_CamModeller
             // tolerance; a class without deviations in the model was defined by the user.
             HasClass = Class != "" && Dim.IsToleranced;
             HasTolerance = Class == "" && Dim.IsToleranced;
-            HasUsedDefinedClass = Class != "" && !Dim.IsToleranced;
+            HasUserDefinedClass = Class != "" && !Dim.IsToleranced;
             TolError = Dim.IsToleranced && Dim.UpperTolerance < Dim.LowerTolerance;
 
             if (Dim.IsToleranced)
@@ -46,7 +46,7 @@ namespace PBU_Tool_CamModeller
         public string LowerTolString { get; private set; }
         public bool HasClass { get; private set; }
         public bool HasTolerance { get; private set; }
-        public bool HasUsedDefinedClass { get; private set; }
+        public bool HasUserDefinedClass { get; private set; }
         public bool TolError { get; private set; }
 
         public bool IsAngular

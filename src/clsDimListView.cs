@@ -165,8 +165,7 @@ namespace PBU_Tool_CamModeller
                 // 2012-08-17 Abgehängte Maße werden jetzt auch im regulären Modus aufgelistet
                 if (UOM == null)
                 {
-                    SolidEdgePart_PBU.PartDocument PD = null;
-                    PD =  (SolidEdgePart_PBU.PartDocument )SEAppl.ActiveDocument;
+                    SolidEdgePart_PBU.PartDocument PD = (SolidEdgePart_PBU.PartDocument)SEAppl.ActiveDocument;
                     UOM = PD.UnitsOfMeasure;
                     PD = null;
                 }
@@ -391,7 +390,7 @@ namespace PBU_Tool_CamModeller
 
                 // When ShowAllDimensions is false, only dimensions with a class, a tolerance or a
                 // user-defined class pass.
-                ReturnVal = (ShowAllDimensions || DimInfo.HasClass || DimInfo.HasTolerance || DimInfo.HasUsedDefinedClass);
+                ReturnVal = (ShowAllDimensions || DimInfo.HasClass || DimInfo.HasTolerance || DimInfo.HasUserDefinedClass);
                 if (!ReturnVal) return false;
                 
                 ListFeature curF = GetFeatureName(DimInfo.SystemName);
@@ -546,9 +545,7 @@ namespace PBU_Tool_CamModeller
         /// </summary>
         private ListFeature GetFeatureName(string DimSystemName)
         {
-            string[] SplitName = null;
-
-            SplitName = DimSystemName.Split('_');
+            string[] SplitName = DimSystemName.Split('_');
             
             if (SplitName.Length > 1)
             {
@@ -583,36 +580,36 @@ namespace PBU_Tool_CamModeller
         /// </summary>
         private int GetDimTypeIconIndex(SECompDimTolInfo DimInfo)
         {
-            int ReBytes;
+            int IconIndex;
 
             switch (DimInfo.DimType)
             {
                 case SolidEdgeFrameworkSupport_PBU.DimTypeConstants.igOnePointLinear:
-                    ReBytes = 3;
+                    IconIndex = 3;
                     break;
 
                 case SolidEdgeFrameworkSupport_PBU.DimTypeConstants.igAngular:
-                    ReBytes = 0;
+                    IconIndex = 0;
                     break;
 
                 case SolidEdgeFrameworkSupport_PBU.DimTypeConstants.igCircular:
-                    ReBytes = 2;
+                    IconIndex = 2;
                     break;
 
                 case SolidEdgeFrameworkSupport_PBU.DimTypeConstants.igDiameter:
-                    ReBytes = 2;
+                    IconIndex = 2;
                     break;
 
                 case SolidEdgeFrameworkSupport_PBU.DimTypeConstants.igTwoPointLinear:
-                    ReBytes = 1;
+                    IconIndex = 1;
                     break;
 
                 default:
-                    ReBytes = 0;
+                    IconIndex = 0;
                     break;
             }
 
-            return ReBytes;
+            return IconIndex;
         }
 
         /// <summary>
