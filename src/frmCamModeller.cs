@@ -134,18 +134,18 @@ namespace PBU_Tool_CamModeller
 
         private void lvDims_ColumnWidthChanged(object sender, ColumnWidthChangedEventArgs e)
         {
-            int Width = lvDims.Columns[e.ColumnIndex].Width;
+            int ColumnWidth = lvDims.Columns[e.ColumnIndex].Width;
 
             switch (e.ColumnIndex)
             {
-                case 0: _Options.ColWidth0 = Width; break;
-                case 1: _Options.ColWidth1 = Width; break;
-                case 2: _Options.ColWidth2 = Width; break;
-                case 3: _Options.ColWidth3 = Width; break;
-                case 4: _Options.ColWidth4 = Width; break;
-                case 5: _Options.ColWidth5 = Width; break;
-                case 6: _Options.ColWidth6 = Width; break;
-                case 7: _Options.ColWidth7 = Width; break;
+                case 0: _Options.ColWidth0 = ColumnWidth; break;
+                case 1: _Options.ColWidth1 = ColumnWidth; break;
+                case 2: _Options.ColWidth2 = ColumnWidth; break;
+                case 3: _Options.ColWidth3 = ColumnWidth; break;
+                case 4: _Options.ColWidth4 = ColumnWidth; break;
+                case 5: _Options.ColWidth5 = ColumnWidth; break;
+                case 6: _Options.ColWidth6 = ColumnWidth; break;
+                case 7: _Options.ColWidth7 = ColumnWidth; break;
             }
         }
     }
